@@ -25,7 +25,7 @@ namespace GarlaVio.DesktopSearch
             base.OnStartup(e);
         }
 
-        protected void Shutdown()
+        internal new void Shutdown()
         {
             var mainWindow = this.MainWindow as MainWindow;
             if (mainWindow != null)

@@ -92,13 +92,13 @@ namespace GarlaVio.DesktopSearch.ViewModels
         }
 
         /// <summary>
-        /// PreviewTextInput runs before the character is added. Typing "t" after "wea" gives
-        /// CurrentQuery "weat", while suggestions are requested for "wea".
+        /// PreviewTextInput runs before the character is added, so the typed character is
+        /// appended: typing "t" after "wea" requests suggestions for "weat".
         /// </summary>
         private void searchField_OnTextInput(object sender, TextCompositionEventArgs args)
         {
             CurrentQuery = SearchField.Text + args.Text;
-            GetQuerySuggestions(SearchField.Text);
+            GetQuerySuggestions(CurrentQuery);
 
         }
         /// <summary>
