@@ -17,7 +17,7 @@ namespace GarlaVio.DesktopSearch
         private readonly SearchBoxViewModel viewModel;
         // Kept in a field so the delegate handed to Windows is not collected.
         private readonly NativeMethods.LowLevelKeyboardProc hookProc;
-        private IntPtr hookId;
+        private readonly IntPtr hookId;
 
         #endregion
 
@@ -45,13 +45,12 @@ namespace GarlaVio.DesktopSearch
         /// </summary>
         public void ReleaseUnmanagedResources()
         {
-            if (hookId != IntPtr.Zero)
-            {
-                NativeMethods.UnhookWindowsHookEx(hookId);
-                hookId = IntPtr.Zero;
-            }
+            NativeMethods.UnhookWindowsHookEx(hookId);
         }
 
+        /// <summary>
+        /// Closing the window ends the program through App.Shutdown, which releases the hook.
+        /// </summary>
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
