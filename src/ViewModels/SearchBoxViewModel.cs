@@ -92,12 +92,14 @@ namespace GarlaVio.DesktopSearch.ViewModels
         }
 
         /// <summary>
-        /// PreviewTextInput runs before the character is added, so the typed character is
-        /// appended: typing "t" after "wea" requests suggestions for "weat".
+        /// PreviewTextInput runs before the character is added, so the typed character is put in
+        /// at the caret, over any selected text: typing "t" after "wea" requests suggestions for
+        /// "weat".
         /// </summary>
         private void searchField_OnTextInput(object sender, TextCompositionEventArgs args)
         {
-            CurrentQuery = SearchField.Text + args.Text;
+            var textBox = SearchField.TextBox;
+            CurrentQuery = textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, args.Text);
             GetQuerySuggestions(CurrentQuery);
 
         }
