@@ -82,7 +82,7 @@ namespace GarlaVio.DesktopSearch.ViewModels
             if (SearchField.Popup != null)
             {
                 PopupPresent = true;
-                SearchField.Popup.PreviewMouseLeftButtonUp += s_onclick;
+                SearchField.Popup.PreviewMouseLeftButtonUp += popup_OnClick;
             }
             if (TextBoxPresent && PopupPresent)
             {
@@ -107,7 +107,7 @@ namespace GarlaVio.DesktopSearch.ViewModels
         /// The query runs only when the box text differs from what was typed, such as after a
         /// suggestion replaced it.
         /// </summary>
-        void s_onclick(object sender, MouseEventArgs args)
+        void popup_OnClick(object sender, MouseEventArgs args)
         {
             if (!CurrentQuery.Equals(SearchField.Text))
             {
