@@ -41,7 +41,7 @@ namespace GarlaVio.DesktopSearch.ViewModels
             PreviousQuery = string.Empty;
             currentDispatcher = Dispatcher.CurrentDispatcher;
             TextBoxPresent = false;
-            PopupPresent = false;;
+            PopupPresent = false;
             // Must come after SearchField is assigned, because it writes SearchField.Text.
             ResetSearchField(true);
         }
